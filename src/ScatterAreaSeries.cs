@@ -425,15 +425,15 @@ namespace Infragistics.Controls.Charts
 			yAxis.GetScaledValueList(areaYSource, 0, areaYSource.Length, yParams);
 
 			ColorScale scale = this.ColorScale;
-			// Without a user scale, the fallback is a two-entry palette that differs only in alpha
-			// (0 and 1).
+			// Without a user scale, the fallback is a two-entry palette from transparent to opaque
+			// black.
 			if (scale == null)
 			{
 				scale = new CustomPaletteColorScale()
 				{
 					Palette = new System.Collections.ObjectModel.ObservableCollection<Color> {
 					Color.FromArgb(0, 0, 0, 0),
-					Color.FromArgb(1, 0, 0, 0) },
+					Color.FromArgb(255, 0, 0, 0) },
 					InterpolationMode = ColorScaleInterpolationMode.InterpolateHSV
 				};
 			}
