@@ -320,7 +320,8 @@ namespace Infragistics.Controls.Charts
 			// writes it.
 			int pos = viewW * j + i;
 
-			if (pos < 0 || pos > indexBuffer.Length - 1)
+			// A column outside the view would wrap onto another row.
+			if (i < 0 || i >= viewW || pos < 0 || pos > indexBuffer.Length - 1)
 			{
 				return null;
 			}
@@ -738,7 +739,8 @@ namespace Infragistics.Controls.Charts
 			// bitmap. The do-while always draws at least the row `first`, even when y1 equals y2.
 			int first = Math.Min(height - 1, Math.Max(0, y1));
 			int second = Math.Min(height - 1, y2);
-			double p2PWPxScal = 0;
+			// Where y1 lies above the bitmap, the first row is already part way from p1 to p2.
+			double p2PWPxScal = first > y1 ? (first - y1) / (y2 - (double)y1) : 0;
 			double p2PWPyScal;
 			double p2p1Edge = (double)p1.X + p2PWPxScal * ((double)p2.X - (double)p1.X);
 			double p2p1Colo = value1 + p2PWPxScal * (value2 - value1);
