@@ -235,8 +235,8 @@ namespace Infragistics.Controls.Charts
 			if (ClearAndAbortIfInvalid(view))
 				return;
 
-			Rect plotLocalRect = new Rect(), worldRect = new Rect();
-			view.GetViewInfo(ref worldRect, ref plotLocalRect);
+			Rect windowRect = new Rect(), viewportRect = new Rect();
+			view.GetViewInfo(ref viewportRect, ref windowRect);
 
 			ScatterAreaSeriesView triApView = (ScatterAreaSeriesView)view;
 
@@ -247,9 +247,9 @@ namespace Infragistics.Controls.Charts
 			NumericXAxis xAxis = this.XAxis;
 			NumericYAxis yAxis = this.YAxis;
 			Rect effectiveViewport = GetEffectiveViewport(view);
-			ScalerParams xParams = new ScalerParams(plotLocalRect, worldRect, xAxis.IsInverted);
+			ScalerParams xParams = new ScalerParams(windowRect, viewportRect, xAxis.IsInverted);
 			xParams.EffectiveViewportRect = effectiveViewport;
-			ScalerParams yParams = new ScalerParams(plotLocalRect, worldRect, yAxis.IsInverted);
+			ScalerParams yParams = new ScalerParams(windowRect, viewportRect, yAxis.IsInverted);
 			yParams.EffectiveViewportRect = effectiveViewport;
 
 
@@ -268,10 +268,10 @@ namespace Infragistics.Controls.Charts
 
 		private void AssertMouseOver(ScatterAreaSeriesView view)
 		{
-			Rect restingRect = new Rect();
-			Rect worldRect = new Rect();
-			view.GetViewInfo(ref restingRect, ref worldRect);
-			int len = (int)Math.Round(restingRect.Width) * (int)Math.Round(restingRect.Height);
+			Rect viewportRect = new Rect();
+			Rect windowRect = new Rect();
+			view.GetViewInfo(ref viewportRect, ref windowRect);
+			int len = (int)Math.Round(viewportRect.Width) * (int)Math.Round(viewportRect.Height);
 			int[] itemIndexes = view.ItemIndexes;
 
 			if (itemIndexes == null || itemIndexes.Length != len)
@@ -398,8 +398,8 @@ namespace Infragistics.Controls.Charts
 													ScalerParams yParams
 											  )
 		{
-			Rect plotLocalRect = new Rect(), worldRect = new Rect();
-			view.GetViewInfo(ref worldRect, ref plotLocalRect);
+			Rect windowRect = new Rect(), viewportRect = new Rect();
+			view.GetViewInfo(ref viewportRect, ref windowRect);
 			ScatterAreaSeriesView triApView = (ScatterAreaSeriesView)view;
 
 
@@ -439,10 +439,10 @@ namespace Infragistics.Controls.Charts
 				};
 			}
 			TriangleRasterizer rasterizer = triApView.GetRasterizer(xParams.ViewportRect, scale, this.ColorColumn);
-			double minY = worldRect.Top;
-			double minX = worldRect.Left;
-			double maxX = worldRect.Right;
-			double maxY = worldRect.Bottom;
+			double minY = viewportRect.Top;
+			double minX = viewportRect.Left;
+			double maxX = viewportRect.Right;
+			double maxY = viewportRect.Bottom;
 
 			// The hit-test buffer is sized to the view and zeroed before any triangle is drawn, so
 			// stale indexes from a previous render cannot remain.
@@ -469,8 +469,8 @@ namespace Infragistics.Controls.Charts
 				Point p1 = new Point(areaXSource[v1], areaYSource[v1]);
 				Point p2 = new Point(areaXSource[v2], areaYSource[v2]);
 				// best and bst are the triangle's minimum and maximum Y. beft and beft2 are its
-				// minimum and maximum X. Only triangles whose box overlaps the visible world rect
-				// are rasterized.
+				// minimum and maximum X. Only triangles whose box overlaps the viewport are
+				// rasterized.
 				double best = p1.Y < p2.Y ? p1.Y : p2.Y;
 				best = p0.Y < best ? p0.Y : best;
 				double bst = p1.Y > p2.Y ? p1.Y : p2.Y;
@@ -480,7 +480,7 @@ namespace Infragistics.Controls.Charts
 				double beft2 = p1.X > p2.X ? p1.X : p2.X;
 				beft2 = p0.X > beft2 ? p0.X : beft2;
 
-				// Note that worldRect is inverted.
+				// Note that viewportRect is inverted.
 				if ((best < maxY && bst > minY && beft < maxX && beft2 > minX))
 				{
 					double val0 = areaColor[v0];
