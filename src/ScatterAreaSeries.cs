@@ -238,11 +238,11 @@ namespace Infragistics.Controls.Charts
 			Rect windowRect = new Rect(), viewportRect = new Rect();
 			view.GetViewInfo(ref viewportRect, ref windowRect);
 
-			ScatterAreaSeriesView triApView = (ScatterAreaSeriesView)view;
+			ScatterAreaSeriesView areaView = (ScatterAreaSeriesView)view;
 
 
 			WriteableBitmap bitmap = null;
-			TriangleRasterizer rAndB = null;
+			TriangleRasterizer rasterizer = null;
 
 			NumericXAxis xAxis = this.XAxis;
 			NumericYAxis yAxis = this.YAxis;
@@ -253,15 +253,15 @@ namespace Infragistics.Controls.Charts
 			yParams.EffectiveViewportRect = effectiveViewport;
 
 
-			rAndB = this.CreateBitmap(view, xParams, yParams);
+			rasterizer = this.CreateBitmap(view, xParams, yParams);
 			// A null rasterizer leaves the view with a null bitmap.
-			if (rAndB != null)
+			if (rasterizer != null)
 			{
-				triApView.CloseRasterizer(rAndB);
+				areaView.CloseRasterizer(rasterizer);
 			}
 			else
 			{
-				triApView.SetBitmap(bitmap);
+				areaView.SetBitmap(bitmap);
 			}
 
 		}
@@ -400,7 +400,7 @@ namespace Infragistics.Controls.Charts
 		{
 			Rect windowRect = new Rect(), viewportRect = new Rect();
 			view.GetViewInfo(ref viewportRect, ref windowRect);
-			ScatterAreaSeriesView triApView = (ScatterAreaSeriesView)view;
+			ScatterAreaSeriesView areaView = (ScatterAreaSeriesView)view;
 
 
 			NumericXAxis xAxis = this.XAxis;
@@ -416,9 +416,9 @@ namespace Infragistics.Controls.Charts
 			YColumn.CopyTo(areaYSource, 0);
 
 			IList<double> areaColor = this.ColorColumn;
-			IList<int> TVC1 = this.TriangleVertexColumn1;
-			IList<int> TVC2 = this.TriangleVertexColumn2;
-			IList<int> TVC3 = this.TriangleVertexColumn3;
+			IList<int> vertexColumn1 = this.TriangleVertexColumn1;
+			IList<int> vertexColumn2 = this.TriangleVertexColumn2;
+			IList<int> vertexColumn3 = this.TriangleVertexColumn3;
 			this.XSource = areaXSource;
 			this.YSource = areaYSource;
 
@@ -438,7 +438,7 @@ namespace Infragistics.Controls.Charts
 					InterpolationMode = ColorScaleInterpolationMode.InterpolateHSV
 				};
 			}
-			TriangleRasterizer rasterizer = triApView.GetRasterizer(xParams.ViewportRect, scale, this.ColorColumn);
+			TriangleRasterizer rasterizer = areaView.GetRasterizer(xParams.ViewportRect, scale, this.ColorColumn);
 			double minY = viewportRect.Top;
 			double minX = viewportRect.Left;
 			double maxX = viewportRect.Right;
@@ -446,14 +446,14 @@ namespace Infragistics.Controls.Charts
 
 			// The hit-test buffer is sized to the view and zeroed before any triangle is drawn, so
 			// stale indexes from a previous render cannot remain.
-			AssertMouseOver(triApView);
-			int[] indexBuffer = triApView.ItemIndexes;
+			AssertMouseOver(areaView);
+			int[] indexBuffer = areaView.ItemIndexes;
 
 			for (int triIndex = 0; triIndex < triCount; triIndex++)
 			{
-				int v0 = TVC1[triIndex];
-				int v1 = TVC2[triIndex];
-				int v2 = TVC3[triIndex];
+				int v0 = vertexColumn1[triIndex];
+				int v1 = vertexColumn2[triIndex];
+				int v2 = vertexColumn3[triIndex];
 				int srcLen = areaXSource.Length;
 				// Protect against possibly bad triangles
 				if (v0 >= srcLen || v1 >= srcLen || v2 >= srcLen || v0 < 0 || v1 < 0 || v2 < 0)
@@ -468,20 +468,18 @@ namespace Infragistics.Controls.Charts
 				Point p0 = new Point(areaXSource[v0], areaYSource[v0]);
 				Point p1 = new Point(areaXSource[v1], areaYSource[v1]);
 				Point p2 = new Point(areaXSource[v2], areaYSource[v2]);
-				// best and bst are the triangle's minimum and maximum Y. beft and beft2 are its
-				// minimum and maximum X. Only triangles whose box overlaps the viewport are
-				// rasterized.
-				double best = p1.Y < p2.Y ? p1.Y : p2.Y;
-				best = p0.Y < best ? p0.Y : best;
-				double bst = p1.Y > p2.Y ? p1.Y : p2.Y;
-				bst = p0.Y > bst ? p0.Y : bst;
-				double beft = p1.X < p2.X ? p1.X : p2.X;
-				beft = p0.X < beft ? p0.X : beft;
-				double beft2 = p1.X > p2.X ? p1.X : p2.X;
-				beft2 = p0.X > beft2 ? p0.X : beft2;
+				// Only triangles whose box overlaps the viewport are rasterized.
+				double triangleMinY = p1.Y < p2.Y ? p1.Y : p2.Y;
+				triangleMinY = p0.Y < triangleMinY ? p0.Y : triangleMinY;
+				double triangleMaxY = p1.Y > p2.Y ? p1.Y : p2.Y;
+				triangleMaxY = p0.Y > triangleMaxY ? p0.Y : triangleMaxY;
+				double triangleMinX = p1.X < p2.X ? p1.X : p2.X;
+				triangleMinX = p0.X < triangleMinX ? p0.X : triangleMinX;
+				double triangleMaxX = p1.X > p2.X ? p1.X : p2.X;
+				triangleMaxX = p0.X > triangleMaxX ? p0.X : triangleMaxX;
 
 				// Note that viewportRect is inverted.
-				if ((best < maxY && bst > minY && beft < maxX && beft2 > minX))
+				if ((triangleMinY < maxY && triangleMaxY > minY && triangleMinX < maxX && triangleMaxX > minX))
 				{
 					double val0 = areaColor[v0];
 					double val1 = areaColor[v1];
