@@ -704,13 +704,13 @@ namespace Infragistics.Controls.Charts
 				// This is the fraction of the way down edge p0-p1. For example, y0 = 10, y1 = 20
 				// and u = 15 give 0.5, so both the X position and the value are halfway between p0
 				// and p1.
-				double PWPxScal = (u - y0) / (y1 - (double)y0);
-				double p12Edge = p0.X + PWPxScal * (p1.X - (double)p0.X);
-				double p12Colo = value0 + PWPxScal * (value1 - value0);
+				double p01Fraction = (u - y0) / (y1 - (double)y0);
+				double p01Edge = p0.X + p01Fraction * (p1.X - (double)p0.X);
+				double p01Value = value0 + p01Fraction * (value1 - value0);
 
-				double PWPyScal = (u - y0) / (y2 - (double)y0);
-				double p02Edge = (double)p0.X + PWPyScal * ((double)p2.X - (double)p0.X);
-				double p02Colo = value0 + PWPyScal * (value2 - value0);
+				double p02Fraction = (u - y0) / (y2 - (double)y0);
+				double p02Edge = (double)p0.X + p02Fraction * ((double)p2.X - (double)p0.X);
+				double p02Value = value0 + p02Fraction * (value2 - value0);
 
 				if (longSide)
 				{
@@ -718,19 +718,19 @@ namespace Infragistics.Controls.Charts
 									indexBuffer,
 									u,
 									(int)Math.Floor(p02Edge),
-									(int)Math.Ceiling(p12Edge),
-									p02Colo,
-									p12Colo);
+									(int)Math.Ceiling(p01Edge),
+									p02Value,
+									p01Value);
 				}
 				else
 				{
 					RasterizeLine(	index,
 									indexBuffer,
 									u,
-									(int)Math.Floor(p12Edge),
+									(int)Math.Floor(p01Edge),
 									(int)Math.Ceiling(p02Edge),
-									p12Colo,
-									p02Colo);
+									p01Value,
+									p02Value);
 				}
 			}
 			// Lower half, between edges p1-p2 and p0-p2, starting at row y1 clamped into the
@@ -738,16 +738,16 @@ namespace Infragistics.Controls.Charts
 			int first = Math.Min(height - 1, Math.Max(0, y1));
 			int second = Math.Min(height - 1, y2);
 			// Where y1 lies above the bitmap, the first row is already part way from p1 to p2.
-			double p2PWPxScal = first > y1 ? (first - y1) / (y2 - (double)y1) : 0;
-			double p2PWPyScal;
-			double p2p1Edge = (double)p1.X + p2PWPxScal * ((double)p2.X - (double)p1.X);
-			double p2p1Colo = value1 + p2PWPxScal * (value2 - value1);
+			double p2p1Fraction = first > y1 ? (first - y1) / (y2 - (double)y1) : 0;
+			double p2p0Fraction;
+			double p2p1Edge = (double)p1.X + p2p1Fraction * ((double)p2.X - (double)p1.X);
+			double p2p1Value = value1 + p2p1Fraction * (value2 - value1);
 
 			// The starting position on the long edge is measured from y0, not y1, because that
 			// edge spans the whole triangle.
-			p2PWPyScal = (first - y0) / (y2 - (double)y0);
-			double p2p0Edge = (double)p0.X + p2PWPyScal * ((double)p2.X - (double)p0.X);
-			double p2p0Colo = value0 + p2PWPyScal * (value2 - value0);
+			p2p0Fraction = (first - y0) / (y2 - (double)y0);
+			double p2p0Edge = (double)p0.X + p2p0Fraction * ((double)p2.X - (double)p0.X);
+			double p2p0Value = value0 + p2p0Fraction * (value2 - value0);
 
 			int i = first;
 			do
@@ -759,8 +759,8 @@ namespace Infragistics.Controls.Charts
 									i,
 									(int)Math.Floor(p2p0Edge),
 									(int)Math.Ceiling(p2p1Edge),
-									p2p0Colo,
-									p2p1Colo);
+									p2p0Value,
+									p2p1Value);
 				}
 				else
 				{
@@ -769,19 +769,19 @@ namespace Infragistics.Controls.Charts
 									i,
 									(int)Math.Floor(p2p1Edge),
 									(int)Math.Ceiling(p2p0Edge),
-									p2p1Colo,
-									p2p0Colo);
+									p2p1Value,
+									p2p0Value);
 				}
 				i++;
 				// Past the first row, the short-edge position is interpolated from p1 toward p2 by
 				// the row's fraction of (y2 - y1).
-				p2PWPxScal = (i - y1) / (y2 - (double)y1);
-				p2p1Edge = (double)p1.X + p2PWPxScal * ((double)p2.X - (double)p1.X);
-				p2p1Colo = value1 + p2PWPxScal * (value2 - value1);
+				p2p1Fraction = (i - y1) / (y2 - (double)y1);
+				p2p1Edge = (double)p1.X + p2p1Fraction * ((double)p2.X - (double)p1.X);
+				p2p1Value = value1 + p2p1Fraction * (value2 - value1);
 
-				p2PWPyScal = (i - y0) / (y2 - (double)y0);
-				p2p0Edge = (double)p0.X + p2PWPyScal * ((double)p2.X - (double)p0.X);
-				p2p0Colo = value0 + p2PWPyScal * (value2 - value0);
+				p2p0Fraction = (i - y0) / (y2 - (double)y0);
+				p2p0Edge = (double)p0.X + p2p0Fraction * ((double)p2.X - (double)p0.X);
+				p2p0Value = value0 + p2p0Fraction * (value2 - value0);
 			}
 			while (i < second);
 		}
