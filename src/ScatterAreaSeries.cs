@@ -241,9 +241,6 @@ namespace Infragistics.Controls.Charts
 			ScatterAreaSeriesView areaView = (ScatterAreaSeriesView)view;
 
 
-			WriteableBitmap bitmap = null;
-			TriangleRasterizer rasterizer = null;
-
 			NumericXAxis xAxis = this.XAxis;
 			NumericYAxis yAxis = this.YAxis;
 			Rect effectiveViewport = GetEffectiveViewport(view);
@@ -253,7 +250,7 @@ namespace Infragistics.Controls.Charts
 			yParams.EffectiveViewportRect = effectiveViewport;
 
 
-			rasterizer = this.CreateBitmap(view, xParams, yParams);
+			TriangleRasterizer rasterizer = this.CreateBitmap(view, xParams, yParams);
 			// A null rasterizer leaves the view with a null bitmap.
 			if (rasterizer != null)
 			{
@@ -261,7 +258,7 @@ namespace Infragistics.Controls.Charts
 			}
 			else
 			{
-				areaView.SetBitmap(bitmap);
+				areaView.SetBitmap(null);
 			}
 
 		}
@@ -672,9 +669,9 @@ namespace Infragistics.Controls.Charts
 				value1 = tempValue;
 			}
 
-			int y0 = (int)Math.Round((double)p0.Y);
-			int y1 = (int)Math.Round((double)p1.Y);
-			int y2 = (int)Math.Round((double)p2.Y);
+			int y0 = (int)Math.Round(p0.Y);
+			int y1 = (int)Math.Round(p1.Y);
+			int y2 = (int)Math.Round(p2.Y);
 
 			// A triangle whose top and bottom round to the same row has no height. Skipping it
 			// also keeps the later division by (y2 - y0) away from zero.
@@ -692,8 +689,8 @@ namespace Infragistics.Controls.Charts
 			// This is the sign of the cross product of p0->p1 and p0->p2. It tells whether the
 			// long edge p0-p2 lies left or right of the short edges, and so which edge supplies
 			// the start and which the end of each scanline.
-			bool longSide = ((double)p1.X - (double)p0.X) * ((double)p2.Y - (double)p0.Y) -
-				((double)p2.X - (double)p0.X) * ((double)p1.Y - (double)p0.Y) >= 0;
+			bool longSide = (p1.X - p0.X) * (p2.Y - p0.Y) -
+				(p2.X - p0.X) * (p1.Y - p0.Y) >= 0;
 
 
 			// Upper half of the triangle, between edges p0-p1 and p0-p2. The row y1 is excluded
@@ -705,11 +702,11 @@ namespace Infragistics.Controls.Charts
 				// and u = 15 give 0.5, so both the X position and the value are halfway between p0
 				// and p1.
 				double p01Fraction = (u - y0) / (y1 - (double)y0);
-				double p01Edge = p0.X + p01Fraction * (p1.X - (double)p0.X);
+				double p01Edge = p0.X + p01Fraction * (p1.X - p0.X);
 				double p01Value = value0 + p01Fraction * (value1 - value0);
 
 				double p02Fraction = (u - y0) / (y2 - (double)y0);
-				double p02Edge = (double)p0.X + p02Fraction * ((double)p2.X - (double)p0.X);
+				double p02Edge = p0.X + p02Fraction * (p2.X - p0.X);
 				double p02Value = value0 + p02Fraction * (value2 - value0);
 
 				if (longSide)
@@ -740,13 +737,13 @@ namespace Infragistics.Controls.Charts
 			// Where y1 lies above the bitmap, the first row is already part way from p1 to p2.
 			double p2p1Fraction = first > y1 ? (first - y1) / (y2 - (double)y1) : 0;
 			double p2p0Fraction;
-			double p2p1Edge = (double)p1.X + p2p1Fraction * ((double)p2.X - (double)p1.X);
+			double p2p1Edge = p1.X + p2p1Fraction * (p2.X - p1.X);
 			double p2p1Value = value1 + p2p1Fraction * (value2 - value1);
 
 			// The starting position on the long edge is measured from y0, not y1, because that
 			// edge spans the whole triangle.
 			p2p0Fraction = (first - y0) / (y2 - (double)y0);
-			double p2p0Edge = (double)p0.X + p2p0Fraction * ((double)p2.X - (double)p0.X);
+			double p2p0Edge = p0.X + p2p0Fraction * (p2.X - p0.X);
 			double p2p0Value = value0 + p2p0Fraction * (value2 - value0);
 
 			int i = first;
@@ -776,11 +773,11 @@ namespace Infragistics.Controls.Charts
 				// Past the first row, the short-edge position is interpolated from p1 toward p2 by
 				// the row's fraction of (y2 - y1).
 				p2p1Fraction = (i - y1) / (y2 - (double)y1);
-				p2p1Edge = (double)p1.X + p2p1Fraction * ((double)p2.X - (double)p1.X);
+				p2p1Edge = p1.X + p2p1Fraction * (p2.X - p1.X);
 				p2p1Value = value1 + p2p1Fraction * (value2 - value1);
 
 				p2p0Fraction = (i - y0) / (y2 - (double)y0);
-				p2p0Edge = (double)p0.X + p2p0Fraction * ((double)p2.X - (double)p0.X);
+				p2p0Edge = p0.X + p2p0Fraction * (p2.X - p0.X);
 				p2p0Value = value0 + p2p0Fraction * (value2 - value0);
 			}
 			while (i < second);
@@ -793,7 +790,7 @@ namespace Infragistics.Controls.Charts
 			int start = x0 > 0 ? x0 : 0;
 			int end = x1 < width - 1 ? x1 : width - 1;
 
-			double dist = value1 - (double)value0;
+			double dist = value1 - value0;
 			// This is the per-pixel step as a fraction of the span. Pixels outside the bitmap are
 			// clamped away, but the interpolation is still measured from the unclamped x0, so
 			// colours stay aligned with the true edge.
@@ -807,7 +804,7 @@ namespace Infragistics.Controls.Charts
 			{
 				// This does linear interpolation of the data value across the scanline. For
 				// example, x0 = 0, x1 = 4, value0 = 10 and value1 = 30 give 20 at i = 2.
-				double val = value0 + (dist * ((double)i - (double)x0) * xDif);
+				double val = value0 + (dist * ((double)i - x0) * xDif);
 				Color tempColor = _colorScale.GetColor(val, defaultMin, defaultMax, colorCol);
 				// Fully transparent colours leave both the pixel and the hit-test buffer
 				// untouched, so those areas report no item.
