@@ -92,8 +92,8 @@ namespace Infragistics.Controls.Charts
 		/// </summary>
 		/// <value>The ColorMemberPath dependency property identifies MemberPath of a property whose value will be used to color the plot.</value>
 		public static readonly DependencyProperty ColorMemberPathProperty =
-			DependencyProperty.Register("ColorMemberPath", typeof(string), typeof(ScatterAreaSeries),
-				new PropertyMetadata(null, (sender, e) => { ((ScatterAreaSeries)sender).RaisePropertyChanged("ColorMemberPath", e.OldValue, e.NewValue); }));
+			DependencyProperty.Register(ColorMemberPathPropertyName, typeof(string), typeof(ScatterAreaSeries),
+				new PropertyMetadata(null, (sender, e) => { ((ScatterAreaSeries)sender).RaisePropertyChanged(ColorMemberPathPropertyName, e.OldValue, e.NewValue); }));
 
 
 		/// <summary>
